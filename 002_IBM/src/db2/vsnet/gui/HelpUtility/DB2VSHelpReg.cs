@@ -71,9 +71,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility {
 	  }
 	  // Write failures are ignored.
 	  try {
-		  // OpenOrCreate does not truncate, so a shorter log leaves the tail of the earlier file
-		  // after it.
-		  FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
+		  FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
 		  StreamWriter fswriter = new StreamWriter(fs);
 		  fswriter.Write (content);
 		  fswriter.Close();
@@ -97,6 +95,31 @@ namespace ibm.db2.vsnet.gui.HelpUtility {
   /// </summary>
   private void InitializeComponent() {
     	System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(DB2VSHelpReg));
+    this.HelpRegProgressBar = new System.Windows.Forms.ProgressBar();
+    this.HelpProgLabel = new System.Windows.Forms.Label();
+    this.SuspendLayout();
+    // 
+    // HelpRegProgressBar
+    // 
+    this.HelpRegProgressBar.Location = new System.Drawing.Point(8, 40);
+    this.HelpRegProgressBar.Name = "HelpRegProgressBar";
+    this.HelpRegProgressBar.Size = new System.Drawing.Size(376, 16);
+    this.HelpRegProgressBar.TabIndex = 0;
+    // 
+    // HelpProgLabel
+    // 
+    this.HelpProgLabel.Location = new System.Drawing.Point(8, 8);
+    this.HelpProgLabel.Name = "HelpProgLabel";
+    this.HelpProgLabel.Size = new System.Drawing.Size(376, 24);
+    this.HelpProgLabel.TabIndex = 1;
+    // 
+    // DB2VSHelpReg
+    // 
+    this.ClientSize = new System.Drawing.Size(392, 64);
+    this.Controls.Add(this.HelpRegProgressBar);
+    this.Controls.Add(this.HelpProgLabel);
+    this.Name = "DB2VSHelpReg";
+    this.ResumeLayout(false);
   }
   #endregion
   [STAThread] 
@@ -123,8 +146,6 @@ namespace ibm.db2.vsnet.gui.HelpUtility {
 	          }
 	          else if (str.ToLower().Equals ("-v")) {
               verbose = true;
-              // -v also skips the following argument.
-              i++;
             }
             else if (args.Length > i+1) {
    		        language = (args[i+1]);
