@@ -100,13 +100,9 @@ namespace MSHelpServices
 			Add(2, "NAMESPACE", nameSpace, collectionFile, description);
 		}
 
-		/// <summary>
-		/// Removes the namespace with its help files, filters and the plug-ins it is parent of.
-		/// </summary>
 		public void RemoveNamespace(string nameSpace)
 		{
 			Remove("NAMESPACE", nameSpace);
-			_records.RemoveAll(delegate(string[] record) { return record[1] == nameSpace; });
 		}
 
 		public void RegisterHelpFileSet(string nameSpace, string id, int lcid, string helpFile, string indexFile,
