@@ -58,9 +58,21 @@ namespace Tests
 			Assert.StartsWith("SQL0035N", Assert.Throws<IOException>(() => new IfxResource("en_us", "none.xml", null, "/MESSAGES")).Message);
 		}
 
+		[Fact]
+		public void IfxResourceWithoutAFileOrAnXPathHoldsNoMessages()
+		{
+			Assert.False(new IfxResource().MoveNext());
+
+			IfxResource resource = new IfxResource("en_us", FILE);
+
+			Assert.False(resource.MoveNext());
+			Assert.StartsWith("SQL10007N", Assert.Throws<Exception>(() => resource.GetString("GREETING")).Message);
+		}
+
 		[Theory]
 		[InlineData("de-DE", "Hallo")]
 		[InlineData("en-GB", "Hello")]
+		[InlineData("it-IT", "Hello")]
 		public void IfxResourcesReadsTheCulturesFolder(string culture, string greeting)
 		{
 			IfxResources resources = new IfxResources(FILE);

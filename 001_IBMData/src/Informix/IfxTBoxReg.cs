@@ -82,6 +82,7 @@ namespace IBM.Data.Informix
 				prKey = regKey.CreateSubKey(subKey);
 				// An empty name sets the key's default value.
 				prKey.SetValue("",subKeyValue);
+				prKey.Close();
 			}
 			catch(System.Security.SecurityException)
 			{
@@ -191,6 +192,8 @@ namespace IBM.Data.Informix
 			try
 			{
 				proc = Process.Start(pInfo);
+				// Standard error is drained first, so a child that fills the pipe cannot block.
+				proc.StandardError.ReadToEnd();
 				proc.WaitForExit();
 				// Nonzero exit codes end the whole program with -1 when checking errors or
 				// debugging; otherwise they are ignored.
@@ -206,6 +209,7 @@ namespace IBM.Data.Informix
 						System.Environment.Exit(-1);
 					}
 				}
+				proc.Close();
 			}
 			catch(Exception e)
 			{
@@ -490,7 +494,8 @@ namespace IBM.Data.Informix
 				try
 				{
 					gacdir = new DirectoryInfo(v10gac);
-					gacdir.Delete(true);
+					if(gacdir.Exists)
+						gacdir.Delete(true);
 					// The policy folder is only removed when v1.1 is present, because only the
 					// v1.1 branch creates it.
 					if(frameworkv11)

@@ -67,6 +67,7 @@ namespace IBM.Data.Utilities
             {
                Process currentProcess = Process.GetCurrentProcess();
                string mainModuleFileName = currentProcess.MainModule.FileName;
+               currentProcess.Close();
                string directoryName = Path.GetDirectoryName(mainModuleFileName);
                // Two levels up from the executable file: for C:\csdk\bin\app.exe this yields
                // C:\csdk.

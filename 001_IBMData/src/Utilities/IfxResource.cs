@@ -42,11 +42,13 @@ namespace IBM.Data.Utilities
 
       /// <summary>
       /// A null szMsgPath means the msg root is looked up; an empty root makes the file path
-      /// relative to the working directory.
+      /// relative to the working directory. Without a file name the resource holds no messages.
       /// </summary>
       public IfxResource(System.Globalization.CultureInfo cultureInfo, string dirName, string fileName, string szMsgPath, string xpath)
       {
          string szResFileName = fileName;
+         if (szResFileName == null)
+            return;
 
          if (szMsgPath == null)
          {
@@ -99,16 +101,18 @@ namespace IBM.Data.Utilities
          }
          catch (XmlException e)
          {
-            // A parse error is only printed, leaving an empty document, so the node lookup below
-            // finds nothing.
+            // A parse error is printed and passed on to the caller.
             System.Console.WriteLine(e.Message);
+            xmlStream.Close();
+            throw;
          }
 
          xmlStream.Close();
 
          // A null or unmatched xpath leaves m_topNode null; GetString then always throws and
          // MoveNext returns false.
-         m_topNode = resDoc.SelectSingleNode(xpath);
+         if (xpath != null)
+            m_topNode = resDoc.SelectSingleNode(xpath);
          m_currNode=m_topNode;
       }
 
@@ -181,11 +185,10 @@ namespace IBM.Data.Utilities
 				string strResult = m_topNode.SelectSingleNode(stringID).InnerText.Trim();
 				if(subStrings==null)
 					return strResult;
-				for (int i=0;i<subStrings.Length;i++)
+				for (int i=subStrings.Length-1;i>=0;i--)
 				{
 					string s = subStrings[i];
-					// "%1" also matches the start of "%10", so with ten or more substrings the
-					// later ones are garbled.
+					// The highest placeholder goes first, so "%10" is replaced before "%1".
 					strResult=strResult.Replace("%" + i,s);
 				}
 				return strResult;

@@ -12,12 +12,12 @@ namespace IBM.Data.Utilities
 	public class IfxResources : IEnumerator
 	{
 		/// <summary>
-		/// Shared by all instances and filled once; Hashtable allows concurrent readers but the
-		/// first fill is not guarded against two threads.
+		/// Shared by all instances and filled once, under a lock; Hashtable allows concurrent readers.
 		/// </summary>
 		private static Hashtable m_resourceTable = new Hashtable();
 		private String m_resFileName = "";
 		private CultureInfo m_defaultCulture = CultureInfo.CurrentCulture;
+		private IfxResource m_enumResource = null;
 
 		public IfxResources(String resFileName)
 		{
@@ -39,6 +39,7 @@ namespace IBM.Data.Utilities
 		{
 
 			// Check to see if we have to add any entries
+			lock (m_resourceTable.SyncRoot)
 			if (m_resourceTable.Count == 0)
 			{
 				String key = "cs_cz";
@@ -207,8 +208,7 @@ namespace IBM.Data.Utilities
 		}
 
 		/// <summary>
-		/// Returns null for an unlisted culture, so callers of GetString get a
-		/// NullReferenceException.
+		/// An unlisted culture reads the en_us folder.
 		/// </summary>
 		private IfxResource GetResource(CultureInfo cultureInfo, String xpath)
 		{
@@ -216,6 +216,8 @@ namespace IBM.Data.Utilities
 
 			String curCult = cultureInfo.Name;
 			String key = GetKey(curCult);
+			if (key.Equals(String.Empty))
+				key = "en_us";
 
 			//
 			// Success in finding a culture?
@@ -236,20 +238,27 @@ namespace IBM.Data.Utilities
 		{
 			get
 			{
-				// Each enumerator member builds a fresh resource with a null xpath, so enumeration
-				// state is never kept between calls.
-				return GetResource(m_defaultCulture, null).Current;
+				// The enumerator members share one resource with a null xpath, so enumeration
+				// state is kept between calls.
+				return EnumResource().Current;
 			}
 		}
 
 		public bool MoveNext()
 		{
-			return GetResource(m_defaultCulture, null).MoveNext();
+			return EnumResource().MoveNext();
 		}
 
 		public void Reset()
 		{
-			GetResource(m_defaultCulture, null).Reset();
+			EnumResource().Reset();
+		}
+
+		private IfxResource EnumResource()
+		{
+			if (m_enumResource == null)
+				m_enumResource = GetResource(m_defaultCulture, null);
+			return m_enumResource;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -79,6 +79,7 @@ namespace IBM.Data.Utilities
                 {
                     Process currentProcess = Process.GetCurrentProcess();
                     string fullPath = currentProcess.MainModule.FileName;
+                    currentProcess.Close();
                     string dbDir = System.IO.Path.GetDirectoryName(fullPath);
                     string installDir = System.IO.Path.GetDirectoryName(dbDir);
                     // Found it
