@@ -19,7 +19,7 @@ namespace Tests
 			string folder = Path.Combine(Machine.Root, "nls");
 			Directory.CreateDirectory(folder);
 			string master = Path.Combine(folder, "master.xml"), translation = Path.Combine(folder, "de.xml"), log = Path.Combine(folder, "nls.log");
-			File.WriteAllText(master, "<NLS_STRINGS><A>a</A><B>b</B><C>c</C></NLS_STRINGS>");
+			File.WriteAllText(master, "<NLS_STRINGS><A>a</A><B>b</B><C>c</C><C>c</C></NLS_STRINGS>");
 			File.WriteAllText(translation, "<NLS_STRINGS><A>x</A><B> </B><E>e</E><A>y</A></NLS_STRINGS>");
 			SortedList missing, extra;
 			string result;

@@ -106,6 +106,7 @@ namespace Tests
 		[InlineData("help.xml", null, null, "ERR_FILE_NOT_FOUND")]
 		[InlineData("example.HxS", null, null, "ERR_FILE_NOT_FOUND")]
 		[InlineData(null, ">Example help<", "> <", "ERR_INVALID_COLDESC")]
+		[InlineData(null, "</HELP>", "", "ERR_REG_FAILED")]
 		[InlineData(null, "</COLLECTIONS>", "<COLLECTION><NAMESPACE>Example</NAMESPACE><FILE_NAME>example.HxC</FILE_NAME><DESCRIPTION>Example help</DESCRIPTION></COLLECTION></COLLECTIONS>", "ERR_DUP_COL")]
 		public void ErrorsAreLoggedAndNothingIsRegistered(string missing, string find, string replace, string error)
 		{

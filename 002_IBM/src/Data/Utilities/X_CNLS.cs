@@ -123,9 +123,8 @@ public class X_CNLS {
 			node = doc2.SelectSingleNode(nodeExpr);
 			// Whitespace-only text counts as missing.
 			if (node == null || node.InnerText == null || node.InnerText.Trim().Length == 0) {
-				// SortedList keys must be unique. If doc1 repeats a name that doc2 lacks, the
-				// second Add throws ArgumentException.
-				retVal.Add(nod.Name, MISSING_ID);
+				// SortedList keys must be unique, so a name that doc1 repeats is listed once.
+				retVal[nod.Name] = MISSING_ID;
 			}
 			else {
 				if (checkForDup) {
@@ -235,10 +234,11 @@ public class X_CNLS {
 		if (logFileName != null) {
 			try {
 				// FileMode.Create truncates any earlier log.
-				FileStream fs = new FileStream(logFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-				StreamWriter fswriter = new StreamWriter(fs);
-				fswriter.Write(logResult);
-				fswriter.Close();
+				using (FileStream fs = new FileStream(logFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write)) {
+					StreamWriter fswriter = new StreamWriter(fs);
+					fswriter.Write(logResult);
+					fswriter.Close();
+				}
 			}
 			catch (System.Exception e) {
 				throw e;

@@ -71,10 +71,11 @@ namespace ibm.db2.vsnet.gui.HelpUtility {
 	  }
 	  // Write failures are ignored.
 	  try {
-		  FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-		  StreamWriter fswriter = new StreamWriter(fs);
-		  fswriter.Write (content);
-		  fswriter.Close();
+		  using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
+			  StreamWriter fswriter = new StreamWriter(fs);
+			  fswriter.Write (content);
+			  fswriter.Close();
+		  }
 	  }  catch (Exception) {
 	  }
 	  return content;

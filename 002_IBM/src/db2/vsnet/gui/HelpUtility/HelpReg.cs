@@ -209,8 +209,8 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 		/// <summary>
 		/// Parses the XML into the parallel arrays for collections, titles, plug-ins and filters.
 		/// In each group, index i refers to the same node in every array. Returns false only when
-		/// the input file or a usable locale is missing. Validation problems go to Errors instead,
-		/// and the caller checks that afterwards.
+		/// the input file is missing or not well-formed, or a usable locale is missing. Validation
+		/// problems go to Errors instead, and the caller checks that afterwards.
 		/// </summary>
 		private bool Compile(bool register)
 		{
@@ -239,7 +239,19 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			// Resolution of external entities and DTD references is switched off, so loading the
 			// file reads only the file itself.
 			m_helpXML.XmlResolver = null;
-			m_helpXML.Load(fileStream);
+			try
+			{
+				m_helpXML.Load(fileStream);
+			}
+			catch (XmlException error)
+			{
+				Errors = CNLS.loadString("ERR_REG_FAILED") + HelpLogFullFileName + "\r\n" + error.Message;
+				return false;
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 			
 			string xpath;
 
@@ -291,7 +303,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				// update 1. Get NameSpace and check if it is null
 				m_colNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED") + m_colNameSpaces[count];
-				if (m_colNameSpaces[count]==null ||  m_colNameSpaces[count].Trim().Length == 0)
+				if (m_colNameSpaces[count]==null ||  m_colNameSpaces[count].Trim() == m_langID_)
 				{
 					Errors = CNLS.loadString("ERR_INVALID_NAMESPACE");
 				}
@@ -362,7 +374,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				// update 1. Get NameSpace and check if it is null
 				m_titleNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED") + m_titleNameSpaces[count]; 
-				if (m_titleNameSpaces[count]==null ||  m_titleNameSpaces[count].Trim().Length == 0)
+				if (m_titleNameSpaces[count]==null ||  m_titleNameSpaces[count].Trim() == m_langID_)
 				{
 					Errors = CNLS.loadString("ERR_INVALID_TITLENS");
 				}
@@ -457,7 +469,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				// update 1. Get NameSpace and check if it is null
 				m_plugChildNameSpaces[count] = tempNode.SelectSingleNode("CHILD_NAMESPACE").InnerText + m_langID_; 
 				LogString = "\t" + CNLS.loadString("HLP_CHILD_NAMESPACE_EXTRACTED") + m_plugChildNameSpaces[count]; 
-				if (m_plugChildNameSpaces[count]==null ||  m_plugChildNameSpaces[count].Trim().Length == 0)
+				if (m_plugChildNameSpaces[count]==null ||  m_plugChildNameSpaces[count].Trim() == m_langID_)
 				{
 					Errors = CNLS.loadString("ERR_INVALID_PLUGCNS");
 				}
@@ -533,7 +545,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				// update 1. Get NameSpace and check if it is null
 				m_filterNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED")  + m_filterNameSpaces[count] ;
-				if (m_filterNameSpaces[count]==null ||  m_filterNameSpaces[count].Trim().Length == 0)
+				if (m_filterNameSpaces[count]==null ||  m_filterNameSpaces[count].Trim() == m_langID_)
 				{
 					Errors = CNLS.loadString("ERR_INVALID_FILTERNS");
 				}
@@ -569,7 +581,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					continue;
 				}
 				/* The namespaces and file names can only be specified once */
-				string uniqueKey = m_filterNameSpaces[count] + "-" + m_filterTitles[count]+"-" +m_filterValues[count] + m_filterAttributes[count]  ;
+				string uniqueKey = m_filterNameSpaces[count] + "-" + m_filterTitles[count]+"-" +m_filterValues[count] + "-" + m_filterAttributes[count]  ;
 				if(fileNameList.Contains(uniqueKey))
 				{
 					Errors = CNLS.loadString("ERR_DUP_FILTER") + uniqueKey;
@@ -958,8 +970,9 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			catch(Exception error)
 			{
 				// This handler also catches failures from creating the COM session. In that case
-				// m_objRegSession may still be null.
-				m_objRegSession.RevertTransaction();
+				// m_objRegSession is still null and there is nothing to revert.
+				if (m_objRegSession != null)
+					m_objRegSession.RevertTransaction();
 				Errors = CNLS.loadString("ERR_REG_FAILED") + HelpLogFullFileName + "\r\n" + error.Message ;
 			}
 		}
