@@ -81,9 +81,8 @@ namespace IBM.Data.Utilities
                     string fullPath = currentProcess.MainModule.FileName;
                     currentProcess.Close();
                     string dbDir = System.IO.Path.GetDirectoryName(fullPath);
-                    string installDir = System.IO.Path.GetDirectoryName(dbDir);
                     // Found it
-                    retValue = installDir;
+                    retValue = System.IO.Path.GetDirectoryName(dbDir);
                 }
             }
 

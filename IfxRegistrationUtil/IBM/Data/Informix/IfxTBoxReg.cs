@@ -27,7 +27,7 @@ namespace IBM.Data.Informix
 			{
 				// A missing or unreadable key yields null instead of an exception, so callers
 				// treat null and empty the same as "not installed".
-				subKey =(RegistryKey) regKey.OpenSubKey(subkey);
+				subKey = regKey.OpenSubKey(subkey);
 			}
 			catch(ArgumentNullException)
 			{}

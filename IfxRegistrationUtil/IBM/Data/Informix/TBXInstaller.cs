@@ -192,7 +192,6 @@ namespace IBM.Data.Informix
                      if (isDebug)
                         Console.WriteLine("Adding {0} to toolbox", _comps[i]._name);
                }
-              int t=tabs.Item(INFORMIX_TOOLTAB_NAME).ToolBoxItems.Count;
            }
 
          }

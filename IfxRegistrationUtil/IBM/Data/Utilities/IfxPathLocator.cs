@@ -71,8 +71,7 @@ namespace IBM.Data.Utilities
                string directoryName = Path.GetDirectoryName(mainModuleFileName);
                // Two levels up from the executable file: for C:\csdk\bin\app.exe this yields
                // C:\csdk.
-               string InstallPath = Path.GetDirectoryName(directoryName);
-               strCSDKPath = InstallPath;
+               strCSDKPath = Path.GetDirectoryName(directoryName);
             }
          }
 

@@ -46,8 +46,7 @@ namespace IBM.Data.Utilities
       /// </summary>
       public IfxResource(System.Globalization.CultureInfo cultureInfo, string dirName, string fileName, string szMsgPath, string xpath)
       {
-         string szResFileName = fileName;
-         if (szResFileName == null)
+         if (fileName == null)
             return;
 
          if (szMsgPath == null)
@@ -66,7 +65,7 @@ namespace IBM.Data.Utilities
          //
          // Combine the path and the file name.
          //
-         string szResFile = Path.Combine(szResFilePath, szResFileName);
+         string szResFile = Path.Combine(szResFilePath, fileName);
 
          //
          // Open the file.
@@ -187,9 +186,8 @@ namespace IBM.Data.Utilities
 					return strResult;
 				for (int i=subStrings.Length-1;i>=0;i--)
 				{
-					string s = subStrings[i];
 					// The highest placeholder goes first, so "%10" is replaced before "%1".
-					strResult=strResult.Replace("%" + i,s);
+					strResult=strResult.Replace("%" + i,subStrings[i]);
 				}
 				return strResult;
 			}
@@ -239,7 +237,7 @@ namespace IBM.Data.Utilities
 
 		public IEnumerator GetEnumerator()
 		{
-			return (IEnumerator)this;
+			return this;
 		}
    }
 }

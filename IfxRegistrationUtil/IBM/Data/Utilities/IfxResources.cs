@@ -263,7 +263,7 @@ namespace IBM.Data.Utilities
 
 		public IEnumerator GetEnumerator()
 		{
-			return (IEnumerator)this;
+			return this;
 		}
 		// -----------------------------------------------------
 		// End IEnumerator implementation area

@@ -156,7 +156,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility {
         } 
       }
       // The constructor does all the work, and the instance is not used afterwards.
-      DB2VSHelpReg regser = new DB2VSHelpReg (xmlInputFileName, register, language, verbose);
+      new DB2VSHelpReg (xmlInputFileName, register, language, verbose);
   }
 }
 
