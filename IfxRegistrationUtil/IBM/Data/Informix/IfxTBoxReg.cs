@@ -267,8 +267,8 @@ namespace IBM.Data.Informix
 				Console.WriteLine("frameworkPath:" +frameworkPath + "\n");
 			// These folder names are the fixed release numbers of the v1.0 and v1.1 frameworks
 			// under InstallRoot.
-			v10frameworkPath = frameworkPath + "v1.0.3705";
-			v11frameworkPath = frameworkPath + "v1.1.4322";
+			v10frameworkPath = frameworkPath + IfxConstants.FRAMEWORK_V10_DIR;
+			v11frameworkPath = frameworkPath + IfxConstants.FRAMEWORK_V11_DIR;
 
 			// A separator is added only when the folder exists, so a path without a trailing
 			// separator marks a framework that is absent.
@@ -410,7 +410,7 @@ namespace IBM.Data.Informix
 				{ 
 					// The folder name is the assembly version followed by two underscores and the
 					// public key token, matching the GAC layout this tool writes into directly.
-					v10dll = v10gac + "2.90.1.0__7c307b91aa13d208" + Path.DirectorySeparatorChar;
+					v10dll = v10gac + IfxConstants.INFORMIX_ASSEMBLY_VERSION10 + "__" + IfxConstants.PUBLIC_KEY_TOKEN + Path.DirectorySeparatorChar;
 					v10policydll = v10dll + "IBM.Data.Informix.dll";
 					v10dllpolicysrc = v10dllPath + "IBM.Data.Informix.dll";
 					gacdir = new DirectoryInfo(v10dll);
@@ -443,11 +443,11 @@ namespace IBM.Data.Informix
 					// The v1.1 provider goes under the same GAC folder as v1.0 (built from
 					// v10gac), so when both frameworks are present the second copy overwrites the
 					// first file.
-					v11dll = v10gac + "2.90.1.0__7c307b91aa13d208" + Path.DirectorySeparatorChar;
+					v11dll = v10gac + IfxConstants.INFORMIX_ASSEMBLY_VERSION11 + "__" + IfxConstants.PUBLIC_KEY_TOKEN + Path.DirectorySeparatorChar;
 					v11dllpolicy =v11dll + "IBM.Data.Informix.dll";
 					gacdir = new DirectoryInfo(v11dll);
 
-					v11policyconfig = v11gac + "0.0.0.0__7c307b91aa13d208" + Path.DirectorySeparatorChar;
+					v11policyconfig = v11gac + IfxConstants.INFORMIX_POLICY_ASSEMBLY_VERSION11 + "__" + IfxConstants.PUBLIC_KEY_TOKEN + Path.DirectorySeparatorChar;
 					v11dllpolicypol = v11policyconfig + "policy.8.1.IBM.data.Informix.dll";
 					v11dllpolicysrcconfig = v11policyconfig + "nmpPolicy81.xml";
 					gacdirpolicy = new DirectoryInfo(v11policyconfig);
@@ -600,7 +600,7 @@ namespace IBM.Data.Informix
 			tboxreg.GetSDKPath(ref sdkPath);
 			// Visual Studio 2003 registers as version 7.1; when its InstallDir value is missing or
 			// empty, both install and uninstall of the toolbox are skipped.
-			installTool = tboxreg.GetVSNetPath("SOFTWARE\\MICROSOFT\\VisualStudio\\7.1","InstallDir","2003");
+			installTool = tboxreg.GetVSNetPath(IfxConstants.VSNET2003_PATH_KEY, IfxConstants.VSNET_KEY_NAME, IfxConstants.VSNET2003_VERSION);
 			if(!installTool)
 				installToolSupport = false;
 			// dllPath is only filled when v1.1 is installed; otherwise the installer below
