@@ -26,7 +26,7 @@ namespace IBM.Data.Informix
 	    private string       _path;
 
         /// <summary>
-        /// ResetToolBoxTab and DeleteToolBoxTab index this array at 0 to 2, so order and length
+        /// ResetToolBoxTab and DeleteToolBoxItems index this array at 0 to 2, so order and length
         /// must stay in step with them.
         /// </summary>
         private readonly CompInfo[] _comps= {
@@ -105,7 +105,7 @@ namespace IBM.Data.Informix
         /// <summary>
         /// Removes only the three provider items, leaving everything else on the tab.
         /// </summary>
-        private void DeleteToolBoxTab(EnvDTE.ToolBoxTab tab, bool isDebug)
+        private void DeleteToolBoxItems(EnvDTE.ToolBoxTab tab, bool isDebug)
         {
           foreach (EnvDTE.ToolBoxItem tbi in tab.ToolBoxItems)
                     {
@@ -253,7 +253,7 @@ namespace IBM.Data.Informix
            try
            {
              tab = tabs.Item(INFORMIX_TOOLTAB_NAME);
-             DeleteToolBoxTab(tab, isDebug);
+             DeleteToolBoxItems(tab, isDebug);
                       
            }
            catch (ArgumentException)
