@@ -281,13 +281,13 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			}
 			m_langID_ = "." + m_LCID;
 
-			// Check 1:
-			// 1. The collection must contain a valid ns
-			// 2  The file name may not be null
-			// 7. If file does not exist on the file system
-			// 11. If the description is value 
+			// Checks:
+			// - The collection must contain a valid ns
+			// - The file name may not be null
+			// - If file does not exist on the file system
+			// - If the description is value 
 		
-			// update 1. Get collections names,file,descriptions
+			// Get collections names,file,descriptions
 			LogString = "\r\n" + CNLS.loadString("HLP_EXTRACTING_COLLECTIONS");
 			XmlNodeList colNodeList;
 			colNodeList = m_TopNode.SelectNodes(xpath + "/COLLECTIONS//COLLECTION");
@@ -300,7 +300,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			System.Collections.SortedList fileNameList = new System.Collections.SortedList();
 			foreach(XmlNode tempNode in colNodeList)
 			{
-				// update 1. Get NameSpace and check if it is null
+				// Get NameSpace and check if it is null
 				m_colNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED") + m_colNameSpaces[count];
 				if (m_colNameSpaces[count]==null ||  m_colNameSpaces[count].Trim() == m_langID_)
@@ -308,7 +308,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_NAMESPACE");
 				}
 							
-				// update 2. Get FileName and check if it is null
+				// Get FileName and check if it is null
 				m_colFileNames[count] = Path.Combine(IBM.Data.Utilities.X_CNLS.GetTheDB2Path(), tempNode.SelectSingleNode("FILE_NAME").InnerText);
 				LogString = "\t" + CNLS.loadString("HLP_COLLECTION_EXTRACTED") + m_colFileNames[count]; 
 				if (m_colFileNames[count]==null ||  m_colFileNames[count].Trim().Length == 0)
@@ -320,7 +320,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					validateFileExistence(m_colFileNames[count]);
 				}
 					
-				// update 11. Get the description and check if it is null
+				// Get the description and check if it is null
 				m_colDescriptions[count] = tempNode.SelectSingleNode("DESCRIPTION").InnerText ; 
 				LogString = "\t" + CNLS.loadString("HLP_DESCRIPTION_EXTRACTED") + m_colDescriptions[count] + "\r\n";  
 				if (m_colDescriptions[count]==null ||  m_colDescriptions[count].Trim().Length == 0)
@@ -349,15 +349,15 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 			}
 
-			// Check 3:
-			// 1. The title must contain a valid ns
-			// 2. The file name may not be null
-			// 3. If file does not exist on the file system 
-			// 3. If the index file name is null
-			// 7. The index file does not exist on the file system
-			// 7. The  title id can not be null
+			// Checks:
+			// - The title must contain a valid ns
+			// - The file name may not be null
+			// - If file does not exist on the file system 
+			// - If the index file name is null
+			// - The index file does not exist on the file system
+			// - The  title id can not be null
 		
-			// update 2. Get title names,files,index files,ids
+			// Get title names,files,index files,ids
 			LogString = CNLS.loadString("HLP_EXTRACTING_TITLES");
 			XmlNodeList titleNodeList;
 			titleNodeList = m_TopNode.SelectNodes(xpath + "/TITLES//TITLE");
@@ -371,7 +371,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			foreach(XmlNode tempNode in titleNodeList)
 			{
 			
-				// update 1. Get NameSpace and check if it is null
+				// Get NameSpace and check if it is null
 				m_titleNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED") + m_titleNameSpaces[count]; 
 				if (m_titleNameSpaces[count]==null ||  m_titleNameSpaces[count].Trim() == m_langID_)
@@ -379,7 +379,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_TITLENS");
 				}
 				
-				// update 2. Get FileName and check if it is null
+				// Get FileName and check if it is null
 				m_titleFileNames[count] = Path.Combine(IBM.Data.Utilities.X_CNLS.GetTheDB2Path(), tempNode.SelectSingleNode("FILE_NAME").InnerText); 
 				LogString = "\t" + CNLS.loadString("HLP_TITLEFILE_EXTRACTED") + m_titleFileNames[count]; 
 				if (m_titleFileNames[count]==null || m_titleFileNames[count].Trim().Length == 0)
@@ -392,7 +392,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 					
 												
-				// update 5. Get the index file name ( possible null )
+				// Get the index file name ( possible null )
 				tempStr = tempNode.SelectSingleNode("INDEX_FILE_NAME").InnerText; 
 				if (tempStr == null || tempStr.Trim().Length == 0)
 				{
@@ -410,7 +410,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}				
 				LogString = "\t" + CNLS.loadString("HLP_TITLEINDEX_EXTRACTED") + m_titleIndexFileNames[count]; 
 					
-				// update 4. Get the title name ( ID )
+				// Get the title name ( ID )
 				m_titleIDs[count] = tempNode.SelectSingleNode("TITLE_ID").InnerText ; 
 				LogString = "\t" + CNLS.loadString("HLP_TITLE_ID_EXTRACTED") + m_titleIDs[count] + "\r\n" ;
 				if (m_titleIDs[count]==null ||  m_titleIDs[count].Trim().Length == 0)
@@ -435,15 +435,15 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 			}
 
-			// Check 2:
-			// 0. Parent Namespace is not null
-			// 1. The plugin must contain a valid child ns
-			// 2  The hxt file name may not be null
-			// 3. If hxt file does not exist on the file system
-			// 7. If the hxa file name is not null
-			// 7. The hxa file does not exist on the file system
+			// Checks:
+			// - Parent Namespace is not null
+			// - The plugin must contain a valid child ns
+			// - The hxt file name may not be null
+			// - If hxt file does not exist on the file system
+			// - If the hxa file name is not null
+			// - The hxa file does not exist on the file system
 		
-			// update 3. Get plug-in namespaces and files
+			// Get plug-in namespaces and files
 
 			LogString = CNLS.loadString("HLP_EXTRACTING_PLUGINS");
 			XmlNodeList plugNodeList;
@@ -458,7 +458,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			foreach(XmlNode tempNode in plugNodeList)
 			{
 
-				// update 1. Get NameSpace and check if it is null
+				// Get NameSpace and check if it is null
 				m_plugParentNameSpaces[count] = tempNode.SelectSingleNode("PARENT_NAMESPACE").InnerText; 
 				LogString = "\t" + CNLS.loadString("HLP_PARENT_NAMESPACE_EXTRACTED") + m_plugParentNameSpaces[count]; 
 				if (m_plugParentNameSpaces[count]==null ||  m_plugParentNameSpaces[count].Trim().Length == 0)
@@ -466,7 +466,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_PLUGNS");
 				} 
 				
-				// update 1. Get NameSpace and check if it is null
+				// Get NameSpace and check if it is null
 				m_plugChildNameSpaces[count] = tempNode.SelectSingleNode("CHILD_NAMESPACE").InnerText + m_langID_; 
 				LogString = "\t" + CNLS.loadString("HLP_CHILD_NAMESPACE_EXTRACTED") + m_plugChildNameSpaces[count]; 
 				if (m_plugChildNameSpaces[count]==null ||  m_plugChildNameSpaces[count].Trim() == m_langID_)
@@ -474,7 +474,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_PLUGCNS");
 				}
 							
-				// update 2. Get FileName and check if it is null
+				// Get FileName and check if it is null
 				m_plugHXAFileNames[count] = Path.Combine(IBM.Data.Utilities.X_CNLS.GetTheDB2Path(), tempNode.SelectSingleNode("HXA_FILE_NAME").InnerText); 
 				LogString = "\t" + CNLS.loadString("HLP_HXAFILE_NAME_EXTRACTED") + m_plugHXAFileNames[count]; 
 				if (m_plugHXAFileNames[count]==null ||  m_plugHXAFileNames[count].Trim().Length == 0)
@@ -487,7 +487,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 									
 					
-				// update 11. Get the hxt file name ( empty means default )
+				// Get the hxt file name ( empty means default )
 				tempStr = tempNode.SelectSingleNode("HXT_FILE_NAME").InnerText ; 
 				// An empty value or any casing of "_DEFAULT" becomes the literal "_DEFAULT". It is
 				// not combined with the install path, and it is kept as-is in the registration
@@ -524,10 +524,10 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 			}
 		
-			// Check 4:
-			// 1. The filter must contain a valid ns
-			// 2  The filter name may not be null
-			// 7. The filter custome field may not be null
+			// Checks:
+			// - The filter must contain a valid ns
+			// - The filter name may not be null
+			// - The filter custome field may not be null
 			LogString = CNLS.loadString("HLP_EXTRACTING_FILTERS");
 			XmlNodeList filterNodeList;
 			filterNodeList = m_TopNode.SelectNodes(xpath + "/FILTERS//FILTER");
@@ -542,7 +542,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 			foreach(XmlNode tempNode in filterNodeList)
 			{
 
-				// update 1. Get NameSpace and check if it is null
+				// Get NameSpace and check if it is null
 				m_filterNameSpaces[count] = tempNode.SelectSingleNode("NAMESPACE").InnerText + m_langID_;
 				LogString = "\t" + CNLS.loadString("HLP_NAMESPACE_EXTRACTED")  + m_filterNameSpaces[count] ;
 				if (m_filterNameSpaces[count]==null ||  m_filterNameSpaces[count].Trim() == m_langID_)
@@ -550,7 +550,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_FILTERNS");
 				}
 							
-				// update 2. Get the filter title and check if it is null
+				// Get the filter title and check if it is null
 				m_filterTitles[count] = tempNode.SelectSingleNode("FILTER_TITLE").InnerText; 
 				LogString = "\t" + CNLS.loadString("HLP_FILTER_TITLE")  + m_filterTitles[count] ;
 				if (m_filterTitles[count]==null ||  m_filterTitles[count].Trim().Length == 0)
@@ -559,7 +559,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 				}
 									
 				
-				// update 11. Get the filter value and check if it is null
+				// Get the filter value and check if it is null
 				m_filterValues[count] = tempNode.SelectSingleNode("FILTER_VALUE").InnerText ; 
 				LogString = "\t" + CNLS.loadString("HLP_FILTER_VALUES") + m_filterValues[count] ;
 				if (m_filterValues[count]==null ||  m_filterValues[count].Trim().Length == 0)
@@ -567,7 +567,7 @@ namespace ibm.db2.vsnet.gui.HelpUtility
 					Errors = CNLS.loadString("ERR_INVALID_FILTERVALUE");
 				}
 
-				// update 11. Get the filter attribute and check if it is null
+				// Get the filter attribute and check if it is null
 				m_filterAttributes[count] = tempNode.SelectSingleNode("FILTER_ATTRIBUTE").InnerText ; 
 				LogString = "\t" + CNLS.loadString("HLP_FILTER_ATTRIBUTES") + m_filterAttributes[count] ;
 				if (m_filterAttributes[count]==null ||  m_filterAttributes[count].Trim().Length == 0)
